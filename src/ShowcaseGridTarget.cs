@@ -150,12 +150,13 @@ public class ShowcaseGridTarget : MonoBehaviour, IDropHandler
             if (ring.gemSocket != null)
                 ring.gemSocket.SetGemVisual(s.gemItem);
 
-            // Fitting happens after Init, which may change the rect size that the scale is based
-            // on.
-            FitByScale(rt, cellRT);
-
             // sklad = bez input, volitelne zamceno
             ring.ApplyShowcase();
+
+            // Fitting happens after Init, which may change the rect size that the scale is based
+            // on, and after the showcase pose, which would set the scale back.
+            FitByScale(rt, cellRT);
+
             if (lockRingAfterPlace)
                 ring.LockInPlace();
 
