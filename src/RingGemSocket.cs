@@ -65,8 +65,8 @@ public class RingGemSocket : MonoBehaviour, IDropHandler
         {
             // Placement counts only while the ring sits under a RingPlaceTarget. A ring being
             // dragged or lying loose finds none and is rejected.
-            var rt = (ring.transform.parent != null) ? ring.transform.parent.GetComponentInParent<RingPlaceTarget>() : null;
-            if (rt == null)
+            var placeTarget = (ring.transform.parent != null) ? ring.transform.parent.GetComponentInParent<RingPlaceTarget>() : null;
+            if (placeTarget == null)
                 return;
         }
 
